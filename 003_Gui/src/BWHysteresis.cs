@@ -1,0 +1,105 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace Gui
+{
+	public partial class BWHysteresis
+	{
+
+		public bool[] myEdges;
+		public bool[] myPixels;
+		public Point[/* Number of lines */][/* Points of every line */] Lines;
+		private Point[/* Number of lines */][/* Points of every line */] eLines;
+		private Point[] myLine;
+		private int myLinePosition;
+		private int myWidth;
+		private int myHeight;
+		private int myLastLine = -1;
+		private int myMaxLineLength = 50000; // Maximum length of a line.
+		private int myMaxLineNumber  = 500000; //Maximum number of lines
+		/// <summary>
+		/// Offsets of the eight neighbours of a pixel, paired by index with y; the pixel itself
+		/// (0,0) is not among them.
+		/// </summary>
+		private int[] x = new int[8];
+		private int[] y = new int[8];
+
+		public BWHysteresis(Bitmap myImage)
+		{
+			myWidth = myImage.Width;
+			myHeight = myImage.Height;
+			myEdges = new bool[myWidth*myHeight];
+			myPixels = new bool[myWidth*myHeight];
+			myLine = new Point[myMaxLineLength];
+			eLines = new Point[myMaxLineNumber][];
+
+			x[0] = -1; y[0] = -1;
+			x[1] = -1; y[1] = 0;
+			x[2] = -1; y[2] = 1;
+			x[3] = 0;  y[3] = -1;
+			x[4] = 0;  y[4] = 1;
+			x[5] = 1;  y[5] = -1;
+			x[6] = 1;  y[6] = 0;
+			x[7] = 1;  y[7] = 1;
+
+			// If locking or conversion throws, myPixels keeps the all-false array from above and
+			// Compute still runs.
+			try
+			{
+				BitmapData myBits = myImage.LockBits(new Rectangle(0, 0, myImage.Width, myImage.Height), ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+
+				short myPixelSize = 4;
+				myPixels = BitmapToArray(myBits, myWidth, myHeight, myPixelSize);
+				myImage.UnlockBits(myBits);
+			} 
+			catch (Exception)
+			{
+				
+			}
+
+			Compute();
+		}
+
+
+		/// <summary>
+		/// The result is column-major: pixel (x, y) lands at index x*myHeight + y, because the
+		/// inner loop walks down one column.
+		/// </summary>
+		public unsafe bool[] BitmapToArray(BitmapData myBits, int myWidth, int myHeight, short myPixelSize)
+		{
+			bool[] myPixels = new bool[myWidth*myHeight];
+
+			fixed(bool* ptrBool = &myPixels[0])
+			{
+				bool *ptrThis = ptrBool;
+
+				byte *ptrPixel = (byte *)(void *)myBits.Scan0;
+
+				for(int x = 0; x < myWidth; x++)
+				{
+					// A pixel is set only when its weighted byte sum is under 1. For example,
+					// bytes 0,0,0 give 0 (set), while 4,0,0 give 1.2 (not set).
+					for(int y = 0; y < myHeight; y++)
+					{
+						//Gray scale image
+						if (*ptrPixel * 0.3f + *(ptrPixel + 1) * 0.59f + *(ptrPixel + 2) * 0.11f < 1f) 
+						{
+							*ptrThis = true;
+						}
+
+						ptrThis++;
+						ptrPixel += myBits.Stride;
+					}
+
+					// Moves back up the column (Stride*myHeight) and one pixel (4 bytes) right, to
+					// the top of the next column.
+					ptrPixel += myPixelSize - (myBits.Stride*myHeight);
+				}
+			}
+			
+
+			return myPixels;
+		}
+	}
+}
