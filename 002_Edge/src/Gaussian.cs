@@ -27,6 +27,19 @@ namespace Edge
             Compute();
         }
         /// <summary>
+        /// Samples exp(-k²/2σ²) for k = -myKernelCenter..myKernelCenter, about three sigma each
+        /// side and at least one tap. Compute divides by the sum of the taps it uses.
+        /// </summary>
+        private void GaussianKernel()
+        {
+            myKernelCenter = System.Math.Max(1, (int)System.Math.Ceiling(3 * mySigma));
+            myKernel = new float[2 * myKernelCenter + 1];
+            for (int k = -myKernelCenter; k <= myKernelCenter; k++)
+            {
+                myKernel[myKernelCenter + k] = (float)System.Math.Exp(-k * k / (2 * mySigma * mySigma));
+            }
+        }
+        /// <summary>
         /// A separable blur done in two passes: the first runs along X into aux, the second runs
         /// along Y from aux into Pixels.
         /// </summary>

@@ -71,5 +71,92 @@ namespace Edge
             y[4] = 1; y[5] = -1; y[6] = 0; y[7] = 1;
             Compute();
         }
+
+        /// <summary>
+        /// Reads both thresholds off the histogram of the NMS pixels, then traces every NMS pixel
+        /// at least myHighThreshold into lines that go on through NMS pixels at least
+        /// myLowThreshold. A line ends where no such neighbour is left; a branch starts a new line.
+        /// </summary>
+        private void Compute()
+        {
+            for (int i = 0; i < myWidth * myHeight; i++)
+            {
+                if (myNMS[i])
+                {
+                    myHistogram[(int)(myGradient[i] * 100)]++;
+                    myEdgeCount++;
+                }
+            }
+            myHighThreshold = Threshold(myHighThresholdRatio);
+            myLowThreshold = Threshold(myLowThresholdRatio);
+
+            // Pixels already taken whose neighbours may still start a branch.
+            int[] myStack = new int[myWidth * myHeight];
+            int myTop = 0;
+            for (int i = 0; i < myWidth * myHeight; i++)
+            {
+                if (!myNMS[i] || Edges[i] || myGradient[i] < myHighThreshold)
+                    continue;
+                int myNext = i;
+                while (myNext >= 0)
+                {
+                    if (myLinePosition == myMaxLineLength)
+                        StoreLine();
+                    Edges[myNext] = true;
+                    myLine[myLinePosition++] = new Point(myNext / myHeight, myNext % myHeight);
+                    myStack[myTop++] = myNext;
+                    myNext = Neighbour(myNext);
+                    if (myNext < 0)
+                    {
+                        StoreLine();
+                        while (myTop > 0 && (myNext = Neighbour(myStack[myTop - 1])) < 0)
+                            myTop--;
+                    }
+                }
+            }
+            Lines = new Point[myLastLine + 1][];
+            Array.Copy(eLines, Lines, myLastLine + 1);
+        }
+
+        /// <summary>
+        /// The magnitude below which the fraction myRatio of the NMS pixels lie: the start of the
+        /// 0.01 bin in which their count reaches it, so pixels of that bin are at least it. Bin 0
+        /// holds only the rounding noise of flat areas, so the threshold is at least 0.01.
+        /// </summary>
+        private float Threshold(float myRatio)
+        {
+            int mySum = 0, myBin = 0;
+            for (; myBin < myHistogram.Length - 1; myBin++)
+            {
+                mySum += myHistogram[myBin];
+                if (mySum >= myRatio * myEdgeCount)
+                    break;
+            }
+            return Math.Max(myBin, 1) / 100f;
+        }
+
+        /// <summary>
+        /// The first 8-neighbour of pixel i that may continue a line, or -1.
+        /// </summary>
+        private int Neighbour(int i)
+        {
+            for (int k = 0; k < 8; k++)
+            {
+                int myX = i / myHeight + x[k], myY = i % myHeight + y[k], n = myX * myHeight + myY;
+                if (myX >= 0 && myX < myWidth && myY >= 0 && myY < myHeight && myNMS[n] && !Edges[n] && myGradient[n] >= myLowThreshold)
+                    return n;
+            }
+            return -1;
+        }
+
+        private void StoreLine()
+        {
+            if (myLastLine < myMaxLineNumber - 1)
+            {
+                eLines[++myLastLine] = new Point[myLinePosition];
+                Array.Copy(myLine, eLines[myLastLine], myLinePosition);
+            }
+            myLinePosition = 0;
+        }
     }
 }
