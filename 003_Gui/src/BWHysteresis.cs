@@ -61,6 +61,64 @@ namespace Gui
 			Compute();
 		}
 
+		/// <summary>
+		/// Traces the black pixels into lines: each line goes on through black 8-neighbours not
+		/// yet taken and ends where none is left; a branch starts a new line.
+		/// </summary>
+		private void Compute()
+		{
+			// Pixels already taken whose neighbours may still start a branch.
+			int[] myStack = new int[myWidth*myHeight];
+			int myTop = 0;
+			for (int i = 0; i < myWidth*myHeight; i++)
+			{
+				if (!myPixels[i] || myEdges[i])
+					continue;
+				int myNext = i;
+				while (myNext >= 0)
+				{
+					if (myLinePosition == myMaxLineLength)
+						StoreLine();
+					myEdges[myNext] = true;
+					myLine[myLinePosition++] = new Point(myNext / myHeight, myNext % myHeight);
+					myStack[myTop++] = myNext;
+					myNext = Neighbour(myNext);
+					if (myNext < 0)
+					{
+						StoreLine();
+						while (myTop > 0 && (myNext = Neighbour(myStack[myTop - 1])) < 0)
+							myTop--;
+					}
+				}
+			}
+			Lines = new Point[myLastLine + 1][];
+			Array.Copy(eLines, Lines, myLastLine + 1);
+		}
+
+		/// <summary>
+		/// The first black 8-neighbour of pixel i not yet taken, or -1.
+		/// </summary>
+		private int Neighbour(int i)
+		{
+			for (int k = 0; k < 8; k++)
+			{
+				int myX = i / myHeight + x[k], myY = i % myHeight + y[k], n = myX*myHeight + myY;
+				if (myX >= 0 && myX < myWidth && myY >= 0 && myY < myHeight && myPixels[n] && !myEdges[n])
+					return n;
+			}
+			return -1;
+		}
+
+		private void StoreLine()
+		{
+			if (myLastLine < myMaxLineNumber - 1)
+			{
+				eLines[++myLastLine] = new Point[myLinePosition];
+				Array.Copy(myLine, eLines[myLastLine], myLinePosition);
+			}
+			myLinePosition = 0;
+		}
+
 
 		/// <summary>
 		/// The result is column-major: pixel (x, y) lands at index x*myHeight + y, because the
