@@ -403,7 +403,7 @@ namespace PhotoS
 
 				if (myFileInfo.Name != null)
 				{
-					myImage = new Bitmap(Image.FromFile(myFileInfo.Name));
+					myImage = new Bitmap(Image.FromFile(myFileInfo.FullName));
 
 					int pbxLeft = pbxPhoto.Location.X;
 					int pbxTop = pbxPhoto.Location.Y;
