@@ -228,7 +228,7 @@ public class PhotoSTests : IDisposable
 		frmMain f = Start();
 		Ui.Get<MenuItem>(f, "menuAbout").PerformClick();
 		frmAbout about = Ui.Open<frmAbout>().Single();
-		Assert.Contains(Application.ProductVersion, about.Controls["lblAbout"].Text);
+		Assert.Equal("PhotoS 1.0.0\n\nVelnozo Software", about.Controls["lblAbout"].Text);
 		((Button)about.Controls["btnOK"]).PerformClick();
 		Assert.Empty(Ui.Open<frmAbout>());
 	}
