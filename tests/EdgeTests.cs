@@ -52,6 +52,18 @@ public class EdgeTests
 		Assert.Contains(points, p => p.X > 41 && p.Y == 20);
 		Assert.Contains(points, p => p.Y < 13 && p.X == 30);
 		Assert.Contains(points, p => p.Y > 26 && p.X == 30);
+
+		// A disc's left side is one pixel thick like its right: NMS keeps only the ridge whichever
+		// way the gradient points.
+		var disc = new Bitmap(60, 50);
+		using (var g = Graphics.FromImage(disc))
+		{
+			g.Clear(Color.White);
+			g.FillEllipse(Brushes.Black, 10, 5, 40, 40);
+		}
+		points = new Canny(disc, 1, 0.1f, 0.6f).Lines.SelectMany(l => l).ToList();
+		for (int y = 15; y < 35; y++)
+			Assert.Equal(2, points.Count(p => p.Y == y));
 	}
 
 	[Fact]

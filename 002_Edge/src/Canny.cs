@@ -83,7 +83,7 @@ namespace Edge
             catch (Exception e)
             {
                 // Each stage wraps its failure with the stage name and keeps the original as the
-                // inner exception. A failure before UnlockBits leaves the bitmap locked.
+                // inner exception. The later stages unlock the bitmap before they rethrow.
                 throw new Exception("Class Canny, Method Compute, Lock bitmap and convert it to an array", e);
             }
 
@@ -95,6 +95,7 @@ namespace Edge
             }
             catch(Exception e)
             {
+                myImage.UnlockBits(myBits);
                 throw new Exception("Class Canny, Method Compute, Call Gaussian", e);
             }
 
@@ -108,6 +109,7 @@ namespace Edge
             }
             catch (Exception e)
             {
+                myImage.UnlockBits(myBits);
                 throw new Exception("Class Canny, Method Compute, Call Gradient", e);
             }
 
@@ -121,6 +123,7 @@ namespace Edge
             }
             catch (Exception e)
             {
+                myImage.UnlockBits(myBits);
                 throw new Exception("Class Canny, Method Compute, Call NMS", e);
             }
 
@@ -133,6 +136,7 @@ namespace Edge
             }
             catch (Exception e)
             {
+                myImage.UnlockBits(myBits);
                 throw new Exception("Class Canny, Method Compute, Call Hysteresis", e);
             }
 
@@ -176,7 +180,7 @@ namespace Edge
                 {
                     for (int i = 0; i < myHeight; i++)
                     {
-                        *buffer = *(original) * .3F + *((original) + 1) * .59F + *((original) + 2) * .11F;
+                        *buffer = *(original) * .11F + *((original) + 1) * .59F + *((original) + 2) * .3F;
 
                         buffer++;
                         // Adding Stride moves one scanline down, to the same column in the next

@@ -77,10 +77,10 @@ namespace Edge
                                 myXC = System.Math.Sign(*myPointerXCopy);
                                 myYC = System.Math.Sign(*myPointerYCopy);
 
-                                // Chooses the interpolation axis by comparing the signed
+                                // Chooses the interpolation axis by comparing the magnitudes of the
                                 // components. Taps are taken ±1 column (offset Height) and ±1 row
                                 // using the gradient signs.
-                                if ((*myPointerXCopy >= *myPointerYCopy))
+                                if (Math.Abs(*myPointerXCopy) >= Math.Abs(*myPointerYCopy))
                                 {
                                     l = *(myPointerXYCopy - myXC * myHeight);
                                     r = *(myPointerXYCopy - myXC * myHeight - myYC);
