@@ -1,8 +1,10 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Gui;
 using PhotoS;
@@ -90,10 +92,18 @@ public class GuiTests : IDisposable
 		Assert.True(Has(11, 21));
 
 		Ui.Raise(Ui.Get<PictureBox>(Ui.Get<Edit>(mySketch, "edit1"), "pbxEraser"), "OnClick", EventArgs.Empty);
+		// A press and release beside the image, in a window made wider, commits nothing.
+		myForm.Width += 200;
+		Ui.Drag(mySketch.drawingBox, new Point(300, 50));
 		Ui.Drag(mySketch.drawingBox, new Point(70, 60), new Point(70, 70), new Point(70, 90), new Point(70, 100));
 		LineWidth(2);
 		Assert.False(Has(70, 80));
 		Assert.True(Has(20, 80) && Has(120, 80));
+
+		// A picker with no handler attached switches tools all the same.
+		var edit = new Edit();
+		Ui.Raise(Ui.Get<PictureBox>(edit, "pbxEraser"), "OnClick", EventArgs.Empty);
+		Assert.True(Ui.Get<PictureBox>(edit, "pbxEraserActive").Enabled);
 	}
 
 	[Fact]
@@ -116,20 +126,45 @@ public class GuiTests : IDisposable
 		Save("sketch.png", 3);
 		using (var saved = Image.FromFile(Path.Combine(myFolder, "sketch.png")))
 			Assert.Equal(new Size(100, 50), saved.Size);
+		// A width of 0 falls back to the sketch's own.
+		Ui.Get<TextBox>(mySketch, "txtX").Text = "0";
+		Save("zero.png", 3);
+		using (var saved = Image.FromFile(Path.Combine(myFolder, "zero.png")))
+			Assert.Equal(new Size(200, 100), saved.Size);
 	}
 
 	[Fact]
 	public void SaveWritesAPolylinePerLineToDxf()
 	{
 		Show();
-		Save("sketch.dxf", 8);
+		// Numbers are written with a point, whatever the user's culture.
+		CultureInfo myCulture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Save("sketch.dxf", 8);
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = myCulture;
+		}
 		string dxf = File.ReadAllText(Path.Combine(myFolder, "sketch.dxf"));
 		Assert.StartsWith("0\nSECTION\n2\nENTITIES\n0\nPOLYLINE\n", dxf);
 		Assert.EndsWith("0\nENDSEC\n0\nEOF", dxf);
 		Assert.Equal(2, dxf.Split(new[] { "\nPOLYLINE\n" }, StringSplitOptions.None).Length - 1);
 		Assert.Equal(5, dxf.Split(new[] { "\nVERTEX\n" }, StringSplitOptions.None).Length - 1);
 		// 12 / 200 = 0.06 per pixel, and Y counts up from the bottom: (150, 11) is at (9, 5.34).
-		Assert.Contains("10\n" + (0.06 * 150) + "\n20\n" + (0.06 * (100 - 11)) + "\n", dxf);
+		Assert.Contains("10\n9\n20\n5.34\n", dxf);
+
+		// A Sketch whose Lines were never set writes no entities.
+		using (var f = new Form())
+		{
+			mySketch = new Sketch();
+			f.Controls.Add(mySketch);
+			f.Show();
+			Save("empty.dxf", 8);
+		}
+		Assert.Equal("0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF", File.ReadAllText(Path.Combine(myFolder, "empty.dxf")));
 	}
 
 	[Fact]

@@ -43,8 +43,8 @@ namespace Gui
 			x[6] = 1;  y[6] = 0;
 			x[7] = 1;  y[7] = 1;
 
-			// If locking or conversion throws, myPixels keeps the all-false array from above and
-			// Compute still runs.
+			// If locking or conversion throws, the failure is passed on with the original as the
+			// inner exception.
 			try
 			{
 				BitmapData myBits = myImage.LockBits(new Rectangle(0, 0, myImage.Width, myImage.Height), ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -53,9 +53,9 @@ namespace Gui
 				myPixels = BitmapToArray(myBits, myWidth, myHeight, myPixelSize);
 				myImage.UnlockBits(myBits);
 			} 
-			catch (Exception)
+			catch (Exception e)
 			{
-				
+				throw new Exception("Class BWHysteresis, Lock bitmap and convert it to an array", e);
 			}
 
 			Compute();

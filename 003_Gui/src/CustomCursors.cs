@@ -144,6 +144,7 @@ namespace Gui
 			// GetHicon makes a separate icon handle, so drawing into the next bitmap does not
 			// alter this cursor.
 			Pencil = new Cursor(myImage.GetHicon());
+			p.Dispose(); g.Dispose(); myImage.Dispose(); myPen.Dispose();
 
 			//Zoom cursor
 			myImage = new Bitmap(32, 32);
@@ -154,6 +155,7 @@ namespace Gui
 			g.DrawLine(myPen, 22, 22, 32, 32);
 			g.DrawEllipse(myPen, 8, 8, 16, 16);
 			ZoomIn = new Cursor(myImage.GetHicon());
+			g.Dispose(); myImage.Dispose(); myPen.Dispose();
 
 			// Same magnifier without the vertical bar, which leaves a minus sign.
 			myImage = new Bitmap(32, 32);
@@ -163,6 +165,7 @@ namespace Gui
 			g.DrawLine(myPen, 22, 22, 32, 32);
 			g.DrawEllipse(myPen, 8, 8, 16, 16);
 			ZoomOut = new Cursor(myImage.GetHicon());
+			g.Dispose(); myImage.Dispose();
 
 			//Erasers
 			myPen.Dispose();

@@ -139,9 +139,8 @@ namespace Gui
 			this.pbxPencil.Enabled = true;
 			this.pbxPencil.Visible = true;
 
-			// Reports 1 for the eraser and 0 for the pencil. A handler must be attached first;
-			// with none, raising ToolClick throws NullReferenceException.
-			ToolClick(1);
+			// Reports 1 for the eraser and 0 for the pencil, to the handler if one is attached.
+			if (ToolClick != null) ToolClick(1);
 		}
 
 		private void pbxPencil_Click(object sender, System.EventArgs e)
@@ -156,7 +155,7 @@ namespace Gui
 			this.pbxPencil.Enabled = false;
 			this.pbxPencil.Visible = false;
 
-			ToolClick(0);
+			if (ToolClick != null) ToolClick(0);
 		}
 
 	}

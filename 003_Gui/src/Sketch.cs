@@ -299,29 +299,29 @@ namespace Gui
 				if (sfdSaveImage.FilterIndex==2){					
 					Stream myStream;
 					if ((myStream = sfdSaveImage.OpenFile()) != null) {
-						BitmapFile(int.Parse(txtX.Text.ToString()), int.Parse(txtY.Text.ToString())).Save(myStream, System.Drawing.Imaging.ImageFormat.Gif);
-						myStream.Close();
+						using (myStream) using (Bitmap myBitmap = BitmapFile(FileWidth, FileHeight))
+							myBitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Gif);
 					}
 				}
 				else if (sfdSaveImage.FilterIndex==3){
 					Stream myStream;
 					if ((myStream = sfdSaveImage.OpenFile()) != null) {
-						BitmapFile(int.Parse(txtX.Text.ToString()), int.Parse(txtY.Text.ToString())).Save(myStream, System.Drawing.Imaging.ImageFormat.Png);
-						myStream.Close();
+						using (myStream) using (Bitmap myBitmap = BitmapFile(FileWidth, FileHeight))
+							myBitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Png);
 					}
 				}
 				else if (sfdSaveImage.FilterIndex==4){
 					Stream myStream;
 					if ((myStream = sfdSaveImage.OpenFile()) != null) {
-						BitmapFile(int.Parse(txtX.Text.ToString()), int.Parse(txtY.Text.ToString())).Save(myStream, System.Drawing.Imaging.ImageFormat.Bmp);
-						myStream.Close();
+						using (myStream) using (Bitmap myBitmap = BitmapFile(FileWidth, FileHeight))
+							myBitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Bmp);
 					}
 				}
 				else if (sfdSaveImage.FilterIndex==5){
 					Stream myStream;
 					if ((myStream = sfdSaveImage.OpenFile()) != null) {
-						BitmapFile(int.Parse(txtX.Text.ToString()), int.Parse(txtY.Text.ToString())).Save(myStream, System.Drawing.Imaging.ImageFormat.Tiff);
-						myStream.Close();
+						using (myStream) using (Bitmap myBitmap = BitmapFile(FileWidth, FileHeight))
+							myBitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Tiff);
 					}
 				}
 				else if (sfdSaveImage.FilterIndex==6 || sfdSaveImage.FilterIndex==7) { //wmf and emf
@@ -348,7 +348,7 @@ namespace Gui
 					// Strokes with several points become curves. A single point becomes a dot of
 					// LineWidth diameter, or a 1-pixel ellipse when the width is 1. Empty entries
 					// draw nothing.
-					for (int i=0; i<Lines.Length; i++){
+					if (Lines!=null) for (int i=0; i<Lines.Length; i++){
 						if (Lines[i].GetLength(0)>1){
 							gMeta.DrawCurve(myPen, Lines[i]);
 						}
@@ -384,15 +384,15 @@ namespace Gui
 						// Each polyline is encoded and written to the stream as soon as it is
 						// built, and the string is reset. The text for the whole file is therefore
 						// never held at once.
-						for (int i=0; i<Lines.Length; i++){
+						if (Lines!=null) for (int i=0; i<Lines.Length; i++){
 							if (Lines[i].GetLength(0)>=1){ //1 point or more
 								// This is a POLYLINE header on layer 0 with vertices following (66
 								// = 1). Group 39 carries LineWidth as the thickness.
 								myOutput += ("0\nPOLYLINE\n8\n0\n66\n1\n10\n0.0\n20\n0.0\n39\n" + LineWidth.ToString() + "\n");
 								for (int j=0; j<Lines[i].GetLength(0); j++) {
 									myOutput += ( "0\nVERTEX\n8\n0\n");
-									myOutput += ("10\n" + ((double)myScale*Lines[i][j].X).ToString() + "\n");
-									myOutput += ("20\n" + ((double)myScale*(mySavedBitmap.Height-Lines[i][j].Y)).ToString() + "\n");
+									myOutput += ("10\n" + ((double)myScale*Lines[i][j].X).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
+									myOutput += ("20\n" + ((double)myScale*(mySavedBitmap.Height-Lines[i][j].Y)).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
 								}
 								myOutput +=  ("0\nSEQEND\n8\n0\n");
 							}
@@ -415,8 +415,8 @@ namespace Gui
 				else {
 					Stream myStream;
 					if ((myStream = sfdSaveImage.OpenFile()) != null) {
-						BitmapFile(int.Parse(txtX.Text.ToString()), int.Parse(txtY.Text.ToString())).Save(myStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-						myStream.Close();
+						using (myStream) using (Bitmap myBitmap = BitmapFile(FileWidth, FileHeight))
+							myBitmap.Save(myStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 					}
 				}
 			}
@@ -427,6 +427,7 @@ namespace Gui
 		/// stroke not yet folded into Lines must be rebuilt from the skeleton before calling it.
 		/// </summary>
 		public void Draw() {
+			if (mySavedBitmap!=null) { mySavedGraphics.Dispose(); mySkeletonGraphics.Dispose(); mySavedBitmap.Dispose(); mySkeletonBitmap.Dispose(); }
 			mySavedBitmap = new Bitmap(ImageWidth, ImageHeight);
             mySkeletonBitmap = new Bitmap(ImageWidth, ImageHeight);
 			mySavedGraphics = Graphics.FromImage(mySavedBitmap);
@@ -478,6 +479,7 @@ namespace Gui
 			g.InterpolationMode=System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
 			g.DrawImage(mySavedBitmap, 0,0, myWidth, myHeight);
+			g.Dispose();
 			return myBitmap;
 		}
 
@@ -766,6 +768,8 @@ namespace Gui
 				// This marks Lines as out of date with the bitmaps, so they are rebuilt before the
 				// next vector save or line-width change.
 				skeletonUpdated=true;
+				// Cleared, so a release after a press outside the image commits nothing.
+				myPath.Reset();
 			}
 		}
 		
