@@ -156,6 +156,17 @@ public class PhotoSTests : IDisposable
 		Assert.False(License.License.CheckTrial(1));
 		Assert.True(License.License.CheckTrial(2));
 		Assert.True(Ui.Get<Button>(f, "btnDrawContour").Enabled);
+
+		// A photo loaded while a sketch is being drawn leaves that sketch its own size.
+		Ui.Open<frmContour>()[0].Dispose();
+		Ui.FileDialog(Ui.Get<OpenFileDialog>(f, "ofdLoadImage"), Photo(1600, 1200));
+		Click(f, "btnLoadImage");
+		Click(f, "btnDrawContour");
+		Ui.FileDialog(Ui.Get<OpenFileDialog>(f, "ofdLoadImage"), Photo(40, 30));
+		Click(f, "btnLoadImage");
+		Assert.True(Ui.WaitFor(() => Ui.Open<frmContour>().Length == 1));
+		sketch = (Gui.Sketch)Ui.Open<frmContour>()[0].Controls["sketch"];
+		Assert.Equal(new Size(1600, 1200), new Size(sketch.ImageWidth, sketch.ImageHeight));
 	}
 
 	[Fact]

@@ -39,6 +39,8 @@ namespace PhotoS
 		public float Sigma = 2.0f;
 		// edge detection
 		private Edge.Canny myCanny;
+		// the copy of the photo that the running sketch is drawn from
+		private Bitmap myBitmap;
 
 		// license
 		private string myLicenseURL = "www.sketchapp.example/products/photos/license.html";
@@ -403,7 +405,8 @@ namespace PhotoS
 
 				if (myFileInfo.Name != null)
 				{
-					myImage = new Bitmap(Image.FromFile(myFileInfo.FullName));
+					using (Image myFile = Image.FromFile(myFileInfo.FullName))
+						myImage = new Bitmap(myFile);
 
 					int pbxLeft = pbxPhoto.Location.X;
 					int pbxTop = pbxPhoto.Location.Y;
@@ -414,6 +417,7 @@ namespace PhotoS
 					float myScale = Math.Min(pbxPhoto.Width / (float)myImage.Width, pbxPhoto.Height / (float)myImage.Height);
 					pbxPhoto.Width = myImage.Width;
 					pbxPhoto.Height = myImage.Height;
+					if (pbxPhoto.Image != null) pbxPhoto.Image.Dispose();
 					pbxPhoto.Image = myImage;
 					// Scale also moves the control, so the saved top-left corner is restored
 					// afterwards.
@@ -469,17 +473,16 @@ namespace PhotoS
 		}
 		private void Process()
 		{			
-			Bitmap myBitmap;
-
 			float MyLowThreshold;
 			float MyHighThreshold;
 			float MySigma;
 
 			// Copy the image and parameters under the lock so slider changes or a new photo during
-			// the run do not reach this worker.
+			// the run do not reach this worker. The image is cloned on the UI thread, which paints
+			// it in pbxPhoto.
 			lock(this.stateLock)
 			{
-				myBitmap	= (Bitmap)myImage.Clone();
+				myBitmap	= (Bitmap)this.Invoke(new Func<object>(() => myImage.Clone()));
 				MyLowThreshold  = LowThreshold;
 				MyHighThreshold = HighThreshold;
 				MySigma			= Sigma;
@@ -633,7 +636,7 @@ namespace PhotoS
 				timer.Enabled = false;
 							
 				// display result
-				frmContour myContourForm = new frmContour(myCanny.Lines, myImage.Width, myImage.Height, 3);
+				frmContour myContourForm = new frmContour(myCanny.Lines, myBitmap.Width, myBitmap.Height, 3);
 				// The trial use is counted only after the result is shown, not when the run
 				// starts.
 				myContourForm.Show();
