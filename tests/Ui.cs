@@ -74,11 +74,13 @@ static class Ui
 	/// <summary>
 	/// When dialog shows, picks the file type, types the full path and presses Open or Save; Cancel
 	/// for a null path. It opens in an empty folder: Mono's would open in the last one used, maybe
-	/// gone, and one with pictures in it can deadlock on closing while it makes their thumbnails.
+	/// gone, or in the folder of the file it chose before, and one with pictures in it can deadlock
+	/// on closing while it makes their thumbnails.
 	/// </summary>
 	public static void FileDialog(FileDialog dialog, string path, int type = 0)
 	{
 		dialog.InitialDirectory = myEmptyFolder;
+		dialog.FileName = "";
 		When(f => f.GetType().Name == "DialogForm", f =>
 		{
 			var controls = All(f).ToList();
