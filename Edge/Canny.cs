@@ -75,9 +75,6 @@ namespace Edge
                 myBits = myImage.LockBits(new Rectangle(0, 0, myImage.Width, myImage.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
                 short myPixelSize = 4;
                 //Convert the image to a buffer of values
-                myBuffer = new float[myImage.Width * myImage.Height];
-                // BitmapToArray allocates its own array, so the buffer created on the line above
-                // is replaced.
                 myBuffer = BitmapToArray(myBits, myImage.Width, myImage.Height, myPixelSize);
             }
             catch (Exception e)
@@ -171,7 +168,7 @@ namespace Edge
 
             // Stepping goes down a column first, then moves to the next column, so the output
             // order is column-major to match every later stage.
-            byte* original = (byte*)(void*)(IntPtr)myBits.Scan0;
+            byte* original = (byte*)myBits.Scan0;
             fixed (float* fixedBuffer = &myBuffer[0])
             {
                 float* buffer = fixedBuffer;

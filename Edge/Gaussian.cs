@@ -3,7 +3,7 @@ namespace Edge
     /// <summary>
     /// Creates a blurred image. Instantiate, and acess the Pixels variable for the blurred image
     /// </summary>
-    public partial class Gaussian
+    public class Gaussian
     {
         private int myWidth;
         private int myHeight;
@@ -69,7 +69,7 @@ namespace Edge
                         // taps that remain, rather than padded.
                         if (PointerPixelCopy >= myPointerMyPixels && PointerPixelCopy < myPointerMyPixels + myHeight * myWidth)
                         {
-                            vSum += (float)(*PointerPixelCopy * (*myPointerKernelCopy));
+                            vSum += *PointerPixelCopy * (*myPointerKernelCopy);
                             iSum += *myPointerKernelCopy;
                         }
                     }
@@ -106,7 +106,7 @@ namespace Edge
 
                             if (PointerPixelCopy >= myPointerAux && PointerPixelCopy < myPointerAux + myHeight * myWidth)
                             {
-                                vSum += (float)(*PointerPixelCopy * (*myPointerKernelCopy));
+                                vSum += *PointerPixelCopy * (*myPointerKernelCopy);
                                 iSum += *myPointerKernelCopy;
                             }
                         }

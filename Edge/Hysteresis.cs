@@ -12,7 +12,7 @@ namespace Edge
     /// <param name="myHeight">Height of image</param>
     /// <param name="myLowThreshold">Low Threashold, corresponds to the NMS edge value stop condition</param>
     /// <param name="myHighThreshold">HighThreshold, corresponds to the NMS edge value start condition</param>
-    public partial class Hysteresis
+    public class Hysteresis
     {
         /// <summary>
         /// Edges is sized Width*Height; its contents are filled by Compute.

@@ -57,7 +57,7 @@ namespace Edge
             {
                 if (XMax - XMin > 0)
                 {
-                    Alfa = (float)(Math.Atan((float)(YMax - YMin) / (float)(XMax - XMin)) * 180 / Math.PI);
+                    Alfa = (float)(Math.Atan((float)(YMax - YMin) / (XMax - XMin)) * 180 / Math.PI);
 
                     // If the endpoints rise together along both X and Y, the angle is negated.
                     // Image Y grows downward, so this gives a descending slope.
@@ -89,7 +89,7 @@ namespace Edge
                     // The angles are doubled before the unit vectors are averaged. This makes
                     // opposite directions (θ and θ+180) agree, and halving afterwards gives the
                     // mean orientation.
-                    double alfar = 2 * Math.Atan2((double)(yy), (double)(xx));
+                    double alfar = 2 * Math.Atan2(yy, xx);
                     double cos = Math.Cos(alfar);
                     double sin = Math.Sin(alfar);
                     VX = VX + cos;
@@ -99,7 +99,7 @@ namespace Edge
                 // gives 10.
                 VX = VX / (Length - 2 * DerivativeStep); VY = VY / (Length - 2 * DerivativeStep);
 
-                newAlfa = 0.5d * (Math.Atan2((double)(VY), (double)(VX))) * 180 / Math.PI;
+                newAlfa = 0.5d * (Math.Atan2(VY, VX)) * 180 / Math.PI;
 
                 if (newAlfa > 90)
                     newAlfa = -180;
