@@ -235,11 +235,11 @@ namespace Gui
             this.drawingBox.TabIndex = 18;
             this.drawingBox.TabStop = false;
             this.drawingBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.drawingBox.Paint += new System.Windows.Forms.PaintEventHandler(this.cursorPanel_Paint);
-            this.drawingBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.cursorPanel_MouseUp);
-            this.drawingBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.cursorPanel_MouseMove);
-            this.drawingBox.MouseLeave += new System.EventHandler(this.cursorPanel_MouseLeave);
-            this.drawingBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.cursorPanel_MouseDown); 
+            this.drawingBox.Paint += new System.Windows.Forms.PaintEventHandler(this.drawingBox_Paint);
+            this.drawingBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.drawingBox_MouseUp);
+            this.drawingBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.drawingBox_MouseMove);
+            this.drawingBox.MouseLeave += new System.EventHandler(this.drawingBox_MouseLeave);
+            this.drawingBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.drawingBox_MouseDown); 
             // 
             // Sketch
             // 
@@ -267,7 +267,7 @@ namespace Gui
 		}
 		#endregion
 
-		private void cursorPanel_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
+		private void drawingBox_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
 			e.Graphics.InterpolationMode=System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 			// The bitmap is kept at image size and scaled only when painted. Mouse positions are
 			// divided by the same myScale.
@@ -591,7 +591,7 @@ namespace Gui
 			}		
 		}
 
-		private void cursorPanel_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
+		private void drawingBox_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
 			// The screen Graphics is created lazily on first press and reused for all live stroke
 			// feedback.
 			if (g==null) {
@@ -604,19 +604,19 @@ namespace Gui
 			}
 		}
 
-		private void cursorPanel_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
+		private void drawingBox_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
 			if (e.Button==System.Windows.Forms.MouseButtons.Left) {	
 				EndPath();
 			}
 		}
 
-		private void cursorPanel_MouseLeave(object sender, System.EventArgs e) {
+		private void drawingBox_MouseLeave(object sender, System.EventArgs e) {
 			// Leaving the drawing area finishes the stroke, so a release outside the box cannot
 			// leave editing stuck on.
 			if (isEditing) EndPath();
 		}
 
-		private void cursorPanel_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e) {
+		private void drawingBox_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e) {
 			if (isEditing) ContinuePath(new Point(e.X, e.Y));
 		}
 
