@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 
 namespace Gui
 {
-	public partial class BWHysteresis
+	public class BWHysteresis
 	{
 
 		public bool[] myEdges;
@@ -132,7 +132,7 @@ namespace Gui
 			{
 				bool *ptrThis = ptrBool;
 
-				byte *ptrPixel = (byte *)(void *)myBits.Scan0;
+				byte *ptrPixel = (byte *)myBits.Scan0;
 
 				for(int x = 0; x < myWidth; x++)
 				{

@@ -118,8 +118,8 @@ namespace Gui
 		public Cursor Eraser99;
 		public Cursor Eraser100;
 		/// <summary>
-		/// Matches the literal 100 in the constructor loop and the last field, Eraser100; changing
-		/// one alone puts them out of step.
+		/// Bounds the constructor loop and matches the last field, Eraser100; changing one alone
+		/// puts them out of step.
 		/// </summary>
 		public int maxEraserWidth = 100;
 
@@ -172,12 +172,12 @@ namespace Gui
 			myPen = new Pen(Color.Black);
 			Brush myBrush = new SolidBrush(Color.White);
 
-			for(int i = 1; i<=100; i++)
+			for(int i = 1; i<=maxEraserWidth; i++)
 			{
 				// Rounds the diameter plus a 10-pixel margin up to a multiple of 16, so the circle
 				// and its outline stay inside the bitmap. For example, i=1 and i=6 give 16, i=7
 				// gives 32 and i=100 gives 112.
-				int myBitmapSize = (int) Math.Ceiling((double)(i+10)/(double)16)*16;
+				int myBitmapSize = (int) Math.Ceiling((double)(i+10)/16)*16;
 				myImage = new Bitmap(myBitmapSize, myBitmapSize);
 				g = Graphics.FromImage(myImage);
 

@@ -284,11 +284,11 @@ namespace Gui
 					// For example, FileWidth 200 with a 100×50 image gives FileHeight = round(200
 					// × 50 / 100) = 100. myAdjustX is false when width was typed last, so height
 					// is the derived value.
-					FileHeight = int.Parse(Math.Round((float)FileWidth * (float)ImageHeight / ImageWidth).ToString());
+					FileHeight = int.Parse(Math.Round((float)FileWidth * ImageHeight / ImageWidth).ToString());
 					txtY.Text=FileHeight.ToString();
 				}
 				else {
-					FileWidth = int.Parse(Math.Round((float)FileHeight * (float)ImageWidth / ImageHeight).ToString());
+					FileWidth = int.Parse(Math.Round((float)FileHeight * ImageWidth / ImageHeight).ToString());
 					txtX.Text=FileWidth.ToString();
 				} 
 			}
@@ -391,8 +391,8 @@ namespace Gui
 								myOutput += ("0\nPOLYLINE\n8\n0\n66\n1\n10\n0.0\n20\n0.0\n39\n" + LineWidth.ToString() + "\n");
 								for (int j=0; j<Lines[i].GetLength(0); j++) {
 									myOutput += ( "0\nVERTEX\n8\n0\n");
-									myOutput += ("10\n" + ((double)myScale*Lines[i][j].X).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
-									myOutput += ("20\n" + ((double)myScale*(mySavedBitmap.Height-Lines[i][j].Y)).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
+									myOutput += ("10\n" + (myScale*Lines[i][j].X).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
+									myOutput += ("20\n" + (myScale*(mySavedBitmap.Height-Lines[i][j].Y)).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
 								}
 								myOutput +=  ("0\nSEQEND\n8\n0\n");
 							}
@@ -547,7 +547,7 @@ namespace Gui
 		private void txtX_TextChanged(object sender, System.EventArgs e)
 		{
 			try{
-				FileWidth=int.Parse(txtX.Text.ToString());
+				FileWidth=int.Parse(txtX.Text);
 				// Non-numeric, zero or negative input falls back to the image width so the save
 				// size stays positive. Overflowing input is not caught here.
 				if (FileWidth<=0) FileWidth=ImageWidth;
@@ -563,7 +563,7 @@ namespace Gui
 		private void txtY_TextChanged(object sender, System.EventArgs e)
 		{
 			try{
-				FileHeight=int.Parse(txtY.Text.ToString());
+				FileHeight=int.Parse(txtY.Text);
 				if (FileHeight<=0) FileHeight=ImageHeight;
 			}
 			catch(FormatException){
@@ -581,11 +581,11 @@ namespace Gui
 			// is clicked.
 			if (chkProportions.Checked)	{
 				if (! myAdjustX) {
-					FileHeight = int.Parse(Math.Round((float)FileWidth * (float)ImageHeight/ImageWidth).ToString());
+					FileHeight = int.Parse(Math.Round((float)FileWidth * ImageHeight/ImageWidth).ToString());
 					txtY.Text=FileHeight.ToString();
 				}
 				else {
-					FileWidth = int.Parse(Math.Round((float)FileHeight * (float)ImageWidth / ImageHeight).ToString());
+					FileWidth = int.Parse(Math.Round((float)FileHeight * ImageWidth / ImageHeight).ToString());
 					txtX.Text=FileWidth.ToString();
 				}
 			}		
