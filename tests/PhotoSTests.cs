@@ -78,7 +78,8 @@ public class PhotoSTests : IDisposable
 		t.SetApartmentState(ApartmentState.STA);
 		t.Start();
 		frmMain f = null;
-		Assert.True(SpinWait.SpinUntil(() => (f = Ui.Open<frmMain>().FirstOrDefault(x => x.Visible)) != null, 30000));
+		// Until Mono ties the window to t, InvokeRequired is false and Invoke would run Exit on this thread.
+		Assert.True(SpinWait.SpinUntil(() => (f = Ui.Open<frmMain>().FirstOrDefault(x => x.Visible && x.InvokeRequired)) != null, 30000));
 		return f;
 	}
 
